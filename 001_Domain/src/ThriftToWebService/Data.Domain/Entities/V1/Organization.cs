@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using ThriftToWebService.Domain.Base;
+using ThriftToWebService.Domain.DTOs.ViewModels.OrganizationVMs;
+
+namespace ThriftToWebService.Domain
+{
+    public class Organization : Entity
+    {
+        public virtual IList<ServiceClient> ClientServices { get; set; }
+
+        public virtual string Code { get; set; }
+
+        public virtual string Name { get; set; }
+
+        public virtual User Owner { get; set; }
+
+        public virtual IList<Service> ServerServices { get; set; }
+
+        public virtual IList<User> Users { get; set; }
+
+        public virtual IList<User> UsersWithOwner
+        {
+            get
+            {                
+                var u = new List<User>();          
+                if (this.Owner != null)
+                {
+                    u.Add(this.Owner);
+                }
+                if (this.Users != null)
+                {
+                    u.AddRange(this.Users);
+                }
+                return u;
+            }
+        }               
+
+        public virtual void UpdateInfo(OrganizationOnPostVM organizationVM)
+        {
+            this.Code = organizationVM.Code;
+            this.Name = organizationVM.Name;
+        }
+    }
+}

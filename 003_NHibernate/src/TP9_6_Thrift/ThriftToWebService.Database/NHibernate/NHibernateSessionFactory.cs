@@ -1,0 +1,56 @@
+using System.Reflection;
+using FluentNHibernate.Cfg;
+using FluentNHibernate.Cfg.Db;
+using NHibernate;
+
+namespace ThriftToWebService.Database.NHibernate
+{
+    public class NHibernateSessionFactory
+    {
+        private static ISession session;
+        private static ISessionFactory sessionFactory;
+
+        private static void InitializeSessionFactory()
+        {
+            sessionFactory = Fluently.Configure()
+                .Database(MySQLConfiguration.Standard.ConnectionString(x => x.FromConnectionStringWithKey("ConnectionStringMySQL")))
+                .Mappings(m => m.FluentMappings.AddFromAssembly(Assembly.GetExecutingAssembly()))
+                .CurrentSessionContext("call")
+                .ExposeConfiguration(cfg => new global::NHibernate.Tool.hbm2ddl.SchemaUpdate(cfg).Execute(false, true))
+                .BuildSessionFactory();
+        }
+
+        public static ISessionFactory SessionFactory
+        {
+            get
+            {
+                if (sessionFactory == null)
+                {
+                    InitializeSessionFactory();
+                }
+
+                return sessionFactory;
+            }
+        }
+
+        public static ISession GetCurrentSession()
+        {
+            return session;
+        }
+
+        public static ISession OpenSession()
+        {
+            return session = SessionFactory.OpenSession();
+        }
+
+        public static bool SessionInTransaction()
+        {
+            return (session?.Transaction?.IsActive).GetValueOrDefault(false);
+        }
+
+        public static bool SessionIsOpen()
+        {
+            return session?.IsOpen  ?? false ;
+        }
+    }
+}
