@@ -35,7 +35,7 @@ namespace ThriftToWebService.Domain.Enums
 				case LanguageFromThrift.Cpp:
 					return "cpp";
 				case LanguageFromThrift.CSharp:
-					return "csharp";
+					return "netstd";
 				case LanguageFromThrift.Java:
 					return "java";
 				case LanguageFromThrift.Perl:

@@ -8,7 +8,7 @@ using System.Web.Http;
 using ThriftToWebService.API.Controllers.Base;
 using ThriftToWebService.Contracts;
 using ThriftToWebService.Domain;
-using ThriftToWebService.Domain.Enums.Language;
+using static ThriftToWebService.Domain.Enums.Language;
 using ThriftToWebService.Services.Factory;
 using ThriftToWebService.Services.Util;
 

@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.Web.Http;
 using ThriftToWebService.API.Controllers.Base;
-using ThriftToWebService.Domain.Enums.Http;
+using static ThriftToWebService.Domain.Enums.Http;
 using ThriftToWebService.Services.Util;
 
 namespace ThriftToWebService.API.Controllers

@@ -3,7 +3,7 @@ using System.Net;
 using System.Web.Http;
 using ThriftToWebService.API.Controllers.Base;
 using ThriftToWebService.Contracts;
-using ThriftToWebService.Domain.Enums.SideServer;
+using static ThriftToWebService.Domain.Enums.SideServer;
 using ThriftToWebService.Services.Factory;
 
 namespace ThriftToWebService.API.Controllers

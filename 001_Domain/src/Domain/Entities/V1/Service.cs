@@ -41,6 +41,7 @@ namespace ThriftToWebService.Domain
             if (this.ThriftFile == null)
             {
                 this.ThriftFile = new ThriftFile();
+                this.ThriftFile.Service = this;
             }
             this.ThriftFile.Content = serviceVM.ThriftFile != null ? serviceVM.ThriftFile.Content : string.Empty;
         }

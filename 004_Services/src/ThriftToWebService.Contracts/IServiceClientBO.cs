@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace ThriftToWebService.Contracts
+{
+    public interface IServiceClientBO<T>
+    {
+        Task<T> GetByOrganizationAndServiceAsync(long idOrganization, long idService);
+
+        Task SaveAsync(T serviceClient);
+    }
+}

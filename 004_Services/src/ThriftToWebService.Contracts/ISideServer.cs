@@ -1,0 +1,13 @@
+namespace ThriftToWebService.Contracts
+{
+    public interface ISideServer
+    {
+        string GetURL();
+
+        bool Ping();
+
+        void Start();
+
+        void Stop();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ThriftToWebService.Contracts
+{
+    public interface IUnitOfWork : IDisposable
+    {
+        void Commit();
+
+        void Rollback();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace ThriftToWebService.Contracts
+{
+    public interface IUserBO<T>
+    {
+        Task<T> AuthenticateAsync(string email, string password);
+
+        Task<T> GetByEmailAsync(string email);
+    }
+}
