@@ -38,7 +38,7 @@ namespace Microsoft.Owin.Hosting
                     {
                         return;
                     }
-                    var handle = Task.Run(() => HandleAsync(pipeline, listenerContext));
+                    _ = Task.Run(() => HandleAsync(pipeline, listenerContext));
                 }
             });
             return listener;
