@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Microsoft.Owin.Hosting;
+using ThriftToWebService.Database.NHibernate;
 using ThriftToWebService.Services.Util;
 
 namespace ThriftToWebService.API
@@ -9,6 +10,7 @@ namespace ThriftToWebService.API
     {
         public static IDisposable Start()
         {
+            _ = NHibernateSessionFactory.SessionFactory;
             return WebApp.Start<Startup>(WebConfigHelper.GetSetting("ApiUrl"));
         }
 
