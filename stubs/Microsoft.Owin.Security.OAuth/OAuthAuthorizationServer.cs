@@ -20,7 +20,7 @@ namespace Microsoft.Owin.Security.OAuth
 
         public string AuthenticationType { get; set; } = "Bearer";
 
-        public OAuthAuthorizationServerProvider Provider { get; set; } = new OAuthAuthorizationServerProvider();
+        public OAuthAuthorizationServerProvider Provider { get; set; }
 
         public PathString TokenEndpointPath { get; set; }
     }

@@ -8,10 +8,6 @@ namespace ThriftToWebService.Services.Util
         public static string CreateZip(string directory)
         {
             string zipPath = directory.TrimEnd(Path.DirectorySeparatorChar) + ".zip";
-            if (File.Exists(zipPath))
-            {
-                File.Delete(zipPath);
-            }
             ZipFile.CreateFromDirectory(directory, zipPath);
             return zipPath;
         }
