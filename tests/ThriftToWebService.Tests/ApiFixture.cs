@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ThriftToWebService.Tests
 {
-    // Starts the program as Program.cs does, against the test database, with one signed-up user.
+    // Starts the program as Program.cs does, against the test database, with two signed-up users.
     public class ApiFixture : IDisposable
     {
         private readonly IDisposable api;
@@ -25,12 +25,15 @@ namespace ThriftToWebService.Tests
             this.api = Program.Start();
             this.Client = new HttpClient { BaseAddress = new Uri(WebConfigHelper.GetSetting("ApiUrl")) };
             this.Email = $"{Guid.NewGuid():N}@example.com";
+            string otherEmail = $"{Guid.NewGuid():N}@example.com";
             using (var session = NHibernateSessionFactory.SessionFactory.OpenSession())
             {
                 session.Save(new User { Name = "Test", Email = this.Email, Password = this.Password });
+                session.Save(new User { Name = "Other", Email = otherEmail, Password = this.Password });
                 session.Flush();
             }
             this.Token = this.SignInAsync(this.Password).Result.Item2["access_token"].ToString();
+            this.OtherToken = this.SignInAsync(this.Password, otherEmail).Result.Item2["access_token"].ToString();
         }
 
         public HttpClient Client { get; }
@@ -41,24 +44,26 @@ namespace ThriftToWebService.Tests
 
         public string Token { get; }
 
+        public string OtherToken { get; }
+
         public static string NewCode()
         {
             return Guid.NewGuid().ToString("N").Substring(0, 12);
         }
 
-        public async Task<Tuple<HttpStatusCode, JObject>> SignInAsync(string password)
+        public async Task<Tuple<HttpStatusCode, JObject>> SignInAsync(string password, string email = null)
         {
-            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", this.Email }, { "password", password } });
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", email ?? this.Email }, { "password", password } });
             var response = await this.Client.PostAsync("api/authentication/token", form);
             return Tuple.Create(response.StatusCode, JObject.Parse(await response.Content.ReadAsStringAsync()));
         }
 
-        public async Task<Tuple<HttpStatusCode, JToken>> SendAsync(HttpMethod method, string url, object body = null, bool signedIn = true)
+        public async Task<Tuple<HttpStatusCode, JToken>> SendAsync(HttpMethod method, string url, object body = null, bool signedIn = true, string token = null)
         {
             var request = new HttpRequestMessage(method, url);
             if (signedIn)
             {
-                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", this.Token);
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token ?? this.Token);
             }
             if (method == HttpMethod.Post)
             {

@@ -34,7 +34,7 @@ namespace ThriftToWebService.Tests
         [Fact]
         public async Task ControllersAnswer401WithoutAToken()
         {
-            foreach (var url in new[] { "api/language", "api/httpmethod", $"api/user?email={this.api.Email}", "api/organization/1", "api/service/1" })
+            foreach (var url in new[] { "api/language", "api/httpmethod", $"api/user?email={this.api.Email}", "api/organization/1", "api/service/1", "api/generatedapi?command=Ping", "api/thriftserverexample?command=Ping" })
             {
                 Assert.Equal(HttpStatusCode.Unauthorized, (await this.api.SendAsync(HttpMethod.Get, url, signedIn: false)).Item1);
             }
@@ -108,6 +108,37 @@ namespace ThriftToWebService.Tests
             Assert.Equal(HttpStatusCode.NotFound, again.Item1);
             Assert.Equal("Organization is already joined on this service.", again.Item2["content"].ToString());
             Assert.Equal(HttpStatusCode.NotFound, (await this.api.SendAsync(HttpMethod.Post, $"api/organization/{idOrganization}/join/999999999")).Item1);
+        }
+
+        [Fact]
+        public async Task OnlyTheOwnerChangesAnOrganizationItsServicesAndTheirBuilds()
+        {
+            long idOrganization = await this.api.CreateOrganizationAsync();
+            long idService = await this.api.CreateServiceAsync(idOrganization, Thrift);
+            string other = this.api.OtherToken;
+
+            var organization = new { id = idOrganization, code = ApiFixture.NewCode(), name = "Taken" };
+            Assert.Equal(HttpStatusCode.Forbidden, (await this.api.SendAsync(HttpMethod.Post, "api/organization", organization, token: other)).Item1);
+            Assert.Equal("Organization", (await this.api.SendAsync(HttpMethod.Get, $"api/organization/{idOrganization}")).Item2["content"]["name"].ToString());
+            var service = new { id = idService, code = ApiFixture.NewCode(), name = "Taken", serverUrl = "localhost", serverPort = 1, organization = new { id = idOrganization } };
+            Assert.Equal(HttpStatusCode.Forbidden, (await this.api.SendAsync(HttpMethod.Post, "api/service", service, token: other)).Item1);
+            Assert.Equal(HttpStatusCode.Forbidden, (await this.api.SendAsync(HttpMethod.Post, "api/service", new { service.code, service.name, service.serverUrl, service.serverPort, service.organization }, token: other)).Item1);
+            Assert.Equal(HttpStatusCode.Forbidden, (await this.api.SendAsync(HttpMethod.Post, $"api/build/{idService}", token: other)).Item1);
+            Assert.Equal(HttpStatusCode.Forbidden, (await this.api.SendAsync(HttpMethod.Post, $"api/build/{idService}/confirm", new { guid = "x" }, token: other)).Item1);
+            Assert.Equal(HttpStatusCode.Forbidden, (await this.api.SendAsync(HttpMethod.Post, $"api/organization/{idOrganization}/join/{idService}", token: other)).Item1);
+
+            var otherOrganization = await this.api.SendAsync(HttpMethod.Post, "api/organization", new { code = ApiFixture.NewCode(), name = "Other" }, token: other);
+            long idOtherOrganization = otherOrganization.Item2["content"]["id"].Value<long>();
+            Assert.Equal(HttpStatusCode.OK, (await this.api.SendAsync(HttpMethod.Post, $"api/organization/{idOtherOrganization}/join/{idService}", token: other)).Item1);
+        }
+
+        [Fact]
+        public async Task ConcurrentRequestsDoNotShareASession()
+        {
+            long id = await this.api.CreateOrganizationAsync();
+            ServicePointManager.FindServicePoint(this.api.Client.BaseAddress).ConnectionLimit = 30;
+            var reads = await Task.WhenAll(Enumerable.Range(0, 30).Select(x => this.api.SendAsync(HttpMethod.Get, $"api/organization/{id}")));
+            Assert.All(reads, x => Assert.Equal(HttpStatusCode.OK, x.Item1));
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace ThriftToWebService.Tests
         }
 
         [Fact]
-        public async Task BuildAndConfirmErrorPaths()
+        public async Task BuildAndConfirmErrorPathsAndAQuotedRoute()
         {
             long idOrganization = await this.api.CreateOrganizationAsync();
             long withoutFile = await this.api.CreateServiceAsync(idOrganization, null);
@@ -69,6 +69,14 @@ namespace ThriftToWebService.Tests
             Assert.Equal(HttpStatusCode.InternalServerError, (await this.api.SendAsync(HttpMethod.Post, $"api/build/{refused}")).Item1);
             var withoutGuid = await this.api.SendAsync(HttpMethod.Post, $"api/build/{refused}/confirm", new { routes = new object[0] });
             Assert.Equal(HttpStatusCode.BadRequest, withoutGuid.Item1);
+
+            long quoted = await this.api.CreateServiceAsync(idOrganization, Thrift);
+            string guid = (await this.api.SendAsync(HttpMethod.Post, $"api/build/{quoted}")).Item2["content"]["guid"].ToString();
+            var withQuote = new { guid, routes = new object[] { new { httpMethod = 2, url = "geometry/\"distance\"" } } };
+            Assert.Equal(HttpStatusCode.OK, (await this.api.SendAsync(HttpMethod.Post, $"api/build/{quoted}/confirm", withQuote)).Item1);
+            string dll = Path.Combine(WebConfigHelper.GetFolderSetting("GeneratedApiFolder"), $"Service.{quoted}.v1.Generated.dll");
+            var action = Assembly.LoadFrom(dll).GetTypes().Single(x => x.Name.EndsWith("Controller")).GetMethod("distance");
+            Assert.Equal("geometry/\"distance\"", action.GetCustomAttribute<RouteAttribute>().Template);
         }
 
         [Fact]

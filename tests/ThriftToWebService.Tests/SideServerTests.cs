@@ -24,7 +24,7 @@ namespace ThriftToWebService.Tests
         public async Task GeneratedApiForwardsCallsToTheExampleThriftServer()
         {
             string idl = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ThriftServerExample", "Calculator.thrift"));
-            var started = await this.api.SendAsync(HttpMethod.Get, "api/thriftserverexample?command=Start", signedIn: false);
+            var started = await this.api.SendAsync(HttpMethod.Get, "api/thriftserverexample?command=Start");
             Assert.Equal(HttpStatusCode.OK, started.Item1);
             try
             {
@@ -34,8 +34,8 @@ namespace ThriftToWebService.Tests
                 var confirmation = new { guid = build["guid"].ToString(), routes = build["routes"] };
                 Assert.Equal(HttpStatusCode.OK, (await this.api.SendAsync(HttpMethod.Post, $"api/build/{id}/confirm", confirmation)).Item1);
 
-                await this.api.SendAsync(HttpMethod.Get, "api/generatedapi?command=Stop", signedIn: false);
-                Assert.Equal(HttpStatusCode.OK, (await this.api.SendAsync(HttpMethod.Get, "api/generatedapi?command=Start", signedIn: false)).Item1);
+                await this.api.SendAsync(HttpMethod.Get, "api/generatedapi?command=Stop");
+                Assert.Equal(HttpStatusCode.OK, (await this.api.SendAsync(HttpMethod.Get, "api/generatedapi?command=Start")).Item1);
                 var routes = build["routes"].Select(x => x["urlWithHost"].ToString()).ToList();
                 using (var client = new HttpClient())
                 {
@@ -46,15 +46,15 @@ namespace ThriftToWebService.Tests
             }
             finally
             {
-                await this.api.SendAsync(HttpMethod.Get, "api/generatedapi?command=Stop", signedIn: false);
-                await this.api.SendAsync(HttpMethod.Get, "api/thriftserverexample?command=Stop", signedIn: false);
+                await this.api.SendAsync(HttpMethod.Get, "api/generatedapi?command=Stop");
+                await this.api.SendAsync(HttpMethod.Get, "api/thriftserverexample?command=Stop");
             }
 
             foreach (var sideServer in new[] { "generatedapi", "thriftserverexample" })
             {
-                var ping = await this.api.SendAsync(HttpMethod.Get, $"api/{sideServer}?command=Ping", signedIn: false);
+                var ping = await this.api.SendAsync(HttpMethod.Get, $"api/{sideServer}?command=Ping");
                 Assert.Equal("No server alive.", ping.Item2["content"].ToString());
-                var none = await this.api.SendAsync(HttpMethod.Get, $"api/{sideServer}?command=None", signedIn: false);
+                var none = await this.api.SendAsync(HttpMethod.Get, $"api/{sideServer}?command=None");
                 Assert.Equal(HttpStatusCode.BadRequest, none.Item1);
                 Assert.Equal("Invalid command.", none.Item2["content"].ToString());
             }

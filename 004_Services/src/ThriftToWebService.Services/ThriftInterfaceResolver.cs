@@ -116,10 +116,10 @@ namespace ThriftToWebService.Services
                 string call = $"await client.{method.Name}({method.ParametersNamesToString()})";
                 return $@"
         [{method.HttpMethodToString()}]
-        [Route(""{method.HttpRouteToLower()}"")]
+        [Route({SymbolDisplay.FormatLiteral(method.HttpRouteToLower(), true)})]
         public async Task<IHttpActionResult> {method.Name}({method.ParametersToString()})
         {{
-            using (var transport = new TSocketTransport(""{serviceDTO.ServerUrl}"", {serviceDTO.ServerPort}, new TConfiguration()))
+            using (var transport = new TSocketTransport({SymbolDisplay.FormatLiteral(serviceDTO.ServerUrl, true)}, {serviceDTO.ServerPort}, new TConfiguration()))
             using (var client = new global::{controller.Interface.Name}.Client(new TBinaryProtocol(transport)))
             {{
                 await client.OpenTransportAsync();

@@ -36,6 +36,10 @@ namespace ThriftToWebService.API.Controllers
                 {
                     return Return(HttpStatusCode.NotFound, "Service not found.");
                 }
+                if (!await IsOwnerAsync(service.Owner))
+                {
+                    return Return(HttpStatusCode.Forbidden, "Service belongs to another user.");
+                }
 
                 ServiceDTO serviceDTO = new ServiceDTO(service);
                 serviceDTO.CurrentVersion += 1;
@@ -60,6 +64,10 @@ namespace ThriftToWebService.API.Controllers
                 if (service == null || service.ThriftFile == null || string.IsNullOrWhiteSpace(service.ThriftFile.Content))
                 {
                     return Return(HttpStatusCode.NotFound, "Service not found.");
+                }
+                if (!await IsOwnerAsync(service.Owner))
+                {
+                    return Return(HttpStatusCode.Forbidden, "Service belongs to another user.");
                 }
 
                 if (confirmationVM == null)

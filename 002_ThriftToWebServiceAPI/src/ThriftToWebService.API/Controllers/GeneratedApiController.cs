@@ -8,7 +8,6 @@ using ThriftToWebService.Services.Factory;
 
 namespace ThriftToWebService.API.Controllers
 {
-    [AllowAnonymous]
     [RoutePrefix("api/generatedapi")]
     public class GeneratedApiController : BaseController
     {

@@ -88,6 +88,10 @@ namespace ThriftToWebService.API.Controllers
                     {
                         return Return(HttpStatusCode.NotFound, "Organization not found.");
                     }
+                    if (!await IsOwnerAsync(organization))
+                    {
+                        return Return(HttpStatusCode.Forbidden, "Organization belongs to another user.");
+                    }
                 }
                 if (organization == null)
                 {
@@ -125,6 +129,10 @@ namespace ThriftToWebService.API.Controllers
                 if (service == null)
                 {
                     return Return(HttpStatusCode.NotFound, "Service not found.");
+                }
+                if (!await IsOwnerAsync(organization))
+                {
+                    return Return(HttpStatusCode.Forbidden, "Organization belongs to another user.");
                 }
 
                 ServiceClient serviceClient = await serviceClientBO.GetByOrganizationAndServiceAsync(id, idService);

@@ -96,6 +96,10 @@ namespace ThriftToWebService.API.Controllers
                         return Return(HttpStatusCode.NotFound, "Organization not found.");
                     }
                 }
+                if (!await IsOwnerAsync(service.Owner))
+                {
+                    return Return(HttpStatusCode.Forbidden, "Organization belongs to another user.");
+                }
 
                 service.UpdateInfo(serviceVM);
                 await serviceBO.SaveAsync(service);

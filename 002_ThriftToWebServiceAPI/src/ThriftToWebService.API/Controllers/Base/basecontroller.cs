@@ -35,5 +35,11 @@ namespace ThriftToWebService.API.Controllers.Base
 
             return null;
         }
+
+        protected async Task<bool> IsOwnerAsync(Organization organization)
+        {
+            var user = await GetUserAsync();
+            return user != null && organization.Owner.Id == user.Id;
+        }
     }
 }

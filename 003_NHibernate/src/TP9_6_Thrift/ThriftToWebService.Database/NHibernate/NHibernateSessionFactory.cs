@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Threading;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
 using NHibernate;
@@ -7,7 +8,7 @@ namespace ThriftToWebService.Database.NHibernate
 {
     public class NHibernateSessionFactory
     {
-        private static ISession session;
+        private static readonly AsyncLocal<ISession> session = new AsyncLocal<ISession>();
         private static ISessionFactory sessionFactory;
 
         private static void InitializeSessionFactory()
@@ -15,7 +16,7 @@ namespace ThriftToWebService.Database.NHibernate
             sessionFactory = Fluently.Configure()
                 .Database(MySQLConfiguration.Standard.ConnectionString(x => x.FromConnectionStringWithKey("ConnectionStringMySQL")))
                 .Mappings(m => m.FluentMappings.AddFromAssembly(Assembly.GetExecutingAssembly()))
-                .CurrentSessionContext("call")
+                .CurrentSessionContext("async_local")
                 .ExposeConfiguration(cfg => new global::NHibernate.Tool.hbm2ddl.SchemaUpdate(cfg).Execute(false, true))
                 .BuildSessionFactory();
         }
@@ -35,22 +36,22 @@ namespace ThriftToWebService.Database.NHibernate
 
         public static ISession GetCurrentSession()
         {
-            return session;
+            return session.Value;
         }
 
         public static ISession OpenSession()
         {
-            return session = SessionFactory.OpenSession();
+            return session.Value = SessionFactory.OpenSession();
         }
 
         public static bool SessionInTransaction()
         {
-            return (session?.Transaction?.IsActive).GetValueOrDefault(false);
+            return (session.Value?.Transaction?.IsActive).GetValueOrDefault(false);
         }
 
         public static bool SessionIsOpen()
         {
-            return session?.IsOpen  ?? false ;
+            return session.Value?.IsOpen  ?? false ;
         }
     }
 }

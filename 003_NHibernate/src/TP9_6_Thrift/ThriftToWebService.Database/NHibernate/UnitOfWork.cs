@@ -55,6 +55,7 @@ namespace ThriftToWebService.Database.NHibernate
         /// </summary>
         public void Dispose()
         {
+            this.Rollback();
             if (this.Session.IsOpen && !this.transaction.IsActive)
             {
                 this.Session.Close();

@@ -61,7 +61,7 @@ namespace ThriftToWebService.Domain.DTOs.ThriftGeneration
             {
                 foreach (var p in this.Parameters)
                 {
-                    tempParam += string.Format("{0} {1}, ", p.MyType, p.Name);
+                    tempParam += string.Format("{0} {1}, ", p.MyTypeToString(), p.Name);
                 }
                 tempParam = tempParam.Substring(0, tempParam.Length - 2);
             }

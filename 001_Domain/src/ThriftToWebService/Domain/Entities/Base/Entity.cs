@@ -26,7 +26,7 @@ namespace ThriftToWebService.Domain.Base
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Id.GetHashCode();
         }
     }
 }
