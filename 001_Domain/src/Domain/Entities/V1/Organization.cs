@@ -22,16 +22,16 @@ namespace ThriftToWebService.Domain
         {
             get
             {                
-                var u = new List<User>();          
+                var users = new List<User>();          
                 if (this.Owner != null)
                 {
-                    u.Add(this.Owner);
+                    users.Add(this.Owner);
                 }
                 if (this.Users != null)
                 {
-                    u.AddRange(this.Users);
+                    users.AddRange(this.Users);
                 }
-                return u;
+                return users;
             }
         }               
 
